@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using TORTEZA.MboxWriter;
@@ -24,7 +25,7 @@ namespace Tests
             string strSecond = "From MAILER-DAEMON ";
             Assert.StartsWith("From ann@example.org Mon Dec 14 08:00:00 2026\nFrom: Ann <ann@example.org>\nDate: Mon, 14 Dec 2026 09:00:00 +0100 (CET)\nSubject: Hi\n\n>From here\n>>From there\nnot From\n\n" + strSecond, strWritten);
             Assert.EndsWith("\nSubject: Ärger\n\n>>>From x\n\n", strWritten);
-            DateTime objWhen = DateTime.ParseExact(strWritten.Split('\n')[9].Substring(strSecond.Length), "ddd MMM d HH:mm:ss yyyy", null);
+            DateTime objWhen = DateTime.ParseExact(strWritten.Split('\n')[9].Substring(strSecond.Length), "ddd MMM d HH:mm:ss yyyy", CultureInfo.InvariantCulture);
             Assert.InRange(objWhen, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
             Assert.Equal((byte)'F', File.ReadAllBytes(strPath)[0]);
         }
