@@ -16,10 +16,7 @@ namespace TORTEZA.MboxWriter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override IWriter CreateInstance(CreateWriterParams p_objCreateParam)
         {
-            IWriter objMboxWriter;
-            objMboxWriter = new MboxWriterExecution(p_objCreateParam);
-
-            return objMboxWriter;
+            return new MboxWriterExecution(p_objCreateParam);
         }
     }
 }
