@@ -227,7 +227,7 @@ namespace ZenroTra.View
 
                             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(delegate
                             {
-                                DialogResult result1 = SysUtil.ShowAlert(MessageClass.strAppName, "License Activated.", Choice.OK, IconType.Warning);
+                                SysUtil.ShowAlert(MessageClass.strAppName, "License Activated.", Choice.OK, IconType.Warning);
 
                                 this.Close();
                             }));
@@ -236,7 +236,7 @@ namespace ZenroTra.View
                         {
                             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(delegate
                             {
-                                DialogResult result1 = SysUtil.ShowAlert(MessageClass.strAppName, "Invalid Activation Code", Choice.OK, IconType.Warning);
+                                SysUtil.ShowAlert(MessageClass.strAppName, "Invalid Activation Code", Choice.OK, IconType.Warning);
                             }));
                         }
                     }
@@ -244,7 +244,7 @@ namespace ZenroTra.View
                     {
                         Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(delegate
                         {
-                            DialogResult result1 = SysUtil.ShowAlert(MessageClass.strAppName, "Invalid Activation Code", Choice.OK, IconType.Warning);
+                            SysUtil.ShowAlert(MessageClass.strAppName, "Invalid Activation Code", Choice.OK, IconType.Warning);
                         }));
 
                         m_objLogFile.Error("LicenseActivation->result exception: " + ex);
@@ -261,7 +261,6 @@ namespace ZenroTra.View
 
         private bool ValidateProductID(string ActivationCode)
         {
-            var claimsValue = (Enumerable.Empty<System.Security.Claims.Claim>());
             try
             {
                 var sProductId = "";
@@ -271,7 +270,6 @@ namespace ZenroTra.View
 
                 var handler = new JwtSecurityTokenHandler();
                 var jwtSecurityToken = handler.ReadToken(ActivationCode) as JwtSecurityToken;
-                claimsValue = jwtSecurityToken.Claims;
 
                 sProductId = jwtSecurityToken.Claims.Where(claim => claim.Type == "productId").Select(claim => claim.Value).FirstOrDefault();
                 sOrderId = jwtSecurityToken.Claims.Where(claim => claim.Type == "orderId").Select(claim => claim.Value).FirstOrDefault();
@@ -291,7 +289,7 @@ namespace ZenroTra.View
                 {
                     Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(delegate
                     {
-                        DialogResult result1 = SysUtil.ShowAlert(MessageClass.strAppName, "Invalid Activation Code", Choice.OK, IconType.Warning);
+                        SysUtil.ShowAlert(MessageClass.strAppName, "Invalid Activation Code", Choice.OK, IconType.Warning);
                     }));
                 }
 
